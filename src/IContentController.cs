@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace TallaNix
+{
+    /// <summary>
+    /// Anything that supplies a control to host.
+    /// </summary>
+    public interface IContentController
+    {
+        Control View { get; }
+    }
+}
