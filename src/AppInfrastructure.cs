@@ -106,6 +106,8 @@ namespace TallaNix
         internal void Initialize()
         {
             UiUtil.Initialize();
+            // Column names such as tile_urlformat are read into properties without underscores.
+            Dapper.DefaultTypeMap.MatchNamesWithUnderscores = true;
 
             CommonDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "TelleNix", "OikAssistant");
             UserDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TelleNix", "OikAssistant");
@@ -117,6 +119,7 @@ namespace TallaNix
             LoginInfo.MainServerInput = Properties.Settings.Default.MainServerInput;
             LoginInfo.User = Properties.Settings.Default.CfsUser;
             LoginInfo.SqlUser = Properties.Settings.Default.SqlUser;
+            LoginInfo.SqlDbname = Properties.Settings.Default.SqlDbname;
             LoginInfo.SqlConnectTimeoutInSec = Properties.Settings.Default.SqlConnectTimeoutInSec;
 
             // Stored settings may be blank or out of range, so the login info is normalised before

@@ -35,4 +35,56 @@ namespace TallaNix.UI.Aspects
     }
 
   }
+
+  public class MapsAspect : AspectBase
+  {
+    public MapsAspect()
+    {
+      this.DisplayNameInList = this.DisplayNameInBar = "Карты";
+    }
+
+    protected override IAspectController CreateController()
+    {
+      return new Aspects1.MapsController();
+    }
+  }
+
+  public class MapSourcesAspect : AspectBase
+  {
+    public MapSourcesAspect()
+    {
+      this.DisplayNameInList = this.DisplayNameInBar = "Источники карт";
+    }
+
+    protected override IAspectController CreateController()
+    {
+      return new Aspects1.MapSourcesController();
+    }
+  }
+
+  public class PlacardTypesAspect : AspectBase
+  {
+    public PlacardTypesAspect()
+    {
+      this.DisplayNameInList = this.DisplayNameInBar = "Типы плакатов";
+    }
+
+    protected override IAspectController CreateController()
+    {
+      return new Aspects1.PlacardTypesController();
+    }
+  }
+
+  public class SchCustomizationsAspect : AspectBase
+  {
+    public SchCustomizationsAspect()
+    {
+      this.DisplayNameInList = this.DisplayNameInBar = "Настройки схем";
+    }
+
+    protected override IAspectController CreateController()
+    {
+      return new Aspects1.SchCustomizationsController();
+    }
+  }
 }

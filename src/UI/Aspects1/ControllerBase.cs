@@ -23,7 +23,7 @@ namespace TallaNix.UI.Aspects1;
 /// Generic grid controller: loads TDto rows into Items, binds them to the grid, writes each
 /// committed row through DbInsertOrUpdate and each removal through DbDelete.
 /// </summary>
-public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspect, View>, IItemsViewImplementation where TAspect : AspectBase where TDto : Dto
+public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspect, View>, IController, IItemsViewImplementation where TAspect : AspectBase where TDto : Dto
 {
     protected abstract void BuildColumns();
 

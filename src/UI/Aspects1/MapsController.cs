@@ -8,8 +8,6 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using Npgsql;
-using TallaNix.DataNs;
-using Infr = TallaNix.WinForms.InfrWinforms;
 
 using Dapper;
 using TallaNix.UI.Aspects;

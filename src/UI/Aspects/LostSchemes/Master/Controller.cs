@@ -5,7 +5,6 @@ using DevExpress.XtraGrid.Menu;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using Iface.Oik.Devices.Scada;
 using Iface.WinForms.Common;
 using Npgsql;
 using TallaNix.UI.Services;
@@ -16,7 +15,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Dapper;
 using TallaNix.Forms;
-using TallaNix.Tm;
 using TallaNix.TmServices;
 
 namespace TallaNix.UI.Aspects.LostSchemes.Master

@@ -1,4 +1,3 @@
-using Iface.Oik.Devices.Scada;
 using TallaNix.UI.Services;
 using System;
 using System.Windows.Forms;

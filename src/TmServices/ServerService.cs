@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 
 namespace TallaNix.TmServices
 {
-  public class ServerServiceXxx : ICommonServerService, IBackgroundService
+  public class ServerService : ICommonServerService, IBackgroundService
   {
     bool _isConnected;
     bool _serverTimeGot;
@@ -40,7 +40,7 @@ namespace TallaNix.TmServices
     /// </summary>
     public DateTime ServerTime => _serverTimeGot ? DateTime.Now.Add(_serverSubLocal) : DateTime.MinValue;
 
-    public ServerServiceXxx(AppInfrastructure infr)
+    public ServerService(AppInfrastructure infr)
     {
       Infr = infr;
     }
