@@ -132,12 +132,26 @@ namespace TallaNix.Tests
         /// </summary>
         public static void PickFile(string path)
         {
-            WhenShown(it => it.GetType().Name.Contains("FileDialog") || it.Text == "Open" || it.Text == "Save As", form =>
+            WhenShown(it => it.GetType().Name == "DialogForm", form =>
             {
                 var all = Descendants(form).ToList();
-                all.OfType<ComboBox>().Last().Text = path;
+                all.OfType<ComboBox>().First(it => it.GetType() == typeof(ComboBox) && it.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
                 all.OfType<Button>().First(it => it.Text.Contains("Open") || it.Text.Contains("Save")).PerformClick();
             });
+        }
+
+        /// <summary>
+        /// Right-clicks the row of the grid and clicks the menu item with the caption.
+        /// </summary>
+        public static void ClickMenuItem(DevExpress.XtraGrid.GridControl gridControl, int rowIndex, string caption)
+        {
+            var grid = Descendants(gridControl).OfType<DataGridView>().Single();
+            var cell = grid.GetCellDisplayRectangle(0, rowIndex, false);
+            var onMouseDown = typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            onMouseDown.Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, cell.X + 2, cell.Y + 2, 0) });
+            var menu = gridControl.PopupMenu;
+            menu.Close();
+            menu.Items.OfType<ToolStripMenuItem>().Single(it => it.Text == caption).PerformClick();
         }
 
         public static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
