@@ -340,9 +340,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             var grid = gridControl.Grid;
             grid.MouseDown += (s, e) => MouseDown?.Invoke(this, e);
             grid.CellBeginEdit += (s, e) => _cellEditSnapshot = Snapshot(GetRow(e.RowIndex));
-            grid.CellEndEdit += (s, e) => OnCellEdited(GetRow(e.RowIndex));
-            grid.RowValidating += (s, e) => e.Cancel = _editRow != null && GetRow(e.RowIndex) == _editRow && !UpdateCurrentRow();
-            grid.CellParsing += Grid_CellParsing;
+            grid.CellEndEdit += (s, e) => OnCellEdited(GetRow(e.RowIndex), ColumnAt(e.ColumnIndex));
+            grid.CurrentCellChanged += (s, e) => OnCurrentCellChanged();
             grid.CellFormatting += Grid_CellFormatting;
             grid.DataError += (s, e) => e.ThrowException = false;
         }
@@ -550,10 +549,30 @@ namespace DevExpress.XtraGrid.Views.Grid
                 .Where(it => !it.IsReadOnly).ToDictionary(it => it, it => it.GetValue(row));
         }
 
-        private void OnCellEdited(object row)
+        /// <summary>
+        /// Leaving the edited row validates it; a row that fails gets the focus back.
+        /// </summary>
+        private void OnCurrentCellChanged()
+        {
+            var row = _editRow;
+            var cell = Grid.CurrentCell;
+            if (row == null || cell == null || GetRow(cell.RowIndex) == row || UpdateCurrentRow() || !Grid.IsHandleCreated)
+                return;
+            Grid.BeginInvoke(new Action(() =>
+            {
+                var rowHandle = List?.IndexOf(row) ?? -1;
+                if (rowHandle >= 0 && Source != null)
+                    Source.Position = rowHandle;
+            }));
+        }
+
+        private void OnCellEdited(object row, GridColumn column)
         {
             var before = _cellEditSnapshot;
             _cellEditSnapshot = null;
+            if (row != null && column?.ColumnEdit is RepositoryItemSpinEdit spin && TypeDescriptor.GetProperties(row)[column.FieldName] is PropertyDescriptor property
+                && property.GetValue(row) is IConvertible number)
+                property.SetValue(row, Convert.ChangeType(spin.Clamp(number.ToDecimal(null)), Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType));
             if (row != null && before != null && before.Any(it => !Equals(it.Value, it.Key.GetValue(row))))
                 MarkModified(row, before);
         }
@@ -570,15 +589,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         }
 
         private GridColumn ColumnAt(int columnIndex) => Grid.Columns[columnIndex].Tag as GridColumn;
-
-        private void Grid_CellParsing(object sender, DataGridViewCellParsingEventArgs e)
-        {
-            if (!(ColumnAt(e.ColumnIndex)?.ColumnEdit is RepositoryItemSpinEdit spin) || !decimal.TryParse(e.Value?.ToString(), out var number))
-                return;
-            var type = Nullable.GetUnderlyingType(e.DesiredType) ?? e.DesiredType;
-            e.Value = Convert.ChangeType(spin.Clamp(spin.IsFloatValue ? number : Math.Round(number)), type);
-            e.ParsingApplied = true;
-        }
 
         private void Grid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
