@@ -40,7 +40,7 @@ namespace DevExpress.XtraGrid
         private BaseView _mainView;
         private object _dataSource;
 
-        internal readonly DataGridView Grid = new DataGridView
+        internal readonly SelectionKeepingGrid Grid = new SelectionKeepingGrid
         {
             Dock = DockStyle.Fill,
             AutoGenerateColumns = false,
@@ -53,6 +53,22 @@ namespace DevExpress.XtraGrid
         public GridControl()
         {
             Controls.Add(Grid);
+        }
+
+        /// <summary>
+        /// A right click keeps the selection as it is, so a context menu can act on it.
+        /// </summary>
+        internal class SelectionKeepingGrid : DataGridView
+        {
+            public event MouseEventHandler RightMouseDown;
+
+            protected override void OnMouseDown(MouseEventArgs e)
+            {
+                if (e.Button == MouseButtons.Right)
+                    RightMouseDown?.Invoke(this, e);
+                else
+                    base.OnMouseDown(e);
+            }
         }
 
         public BaseView MainView
@@ -124,13 +140,14 @@ namespace DevExpress.XtraGrid.Columns
             if (ColumnEdit is RepositoryItemLookUpEdit lookUp)
                 column = new DataGridViewComboBoxColumn
                 {
+                    CellTemplate = new LookUpCell(lookUp),
                     DataSource = lookUp.DataSource,
                     ValueMember = lookUp.ValueMember,
                     DisplayMember = lookUp.DisplayMember,
                     DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing,
                 };
             else if (ColumnEdit is RepositoryItemPictureEdit)
-                column = new DataGridViewImageColumn { ImageLayout = DataGridViewImageCellLayout.Zoom, DefaultCellStyle = { NullValue = null } };
+                column = new DataGridViewImageColumn { ImageLayout = DataGridViewImageCellLayout.Zoom };
             else
                 column = new DataGridViewTextBoxColumn();
 
@@ -145,6 +162,37 @@ namespace DevExpress.XtraGrid.Columns
             column.DefaultCellStyle.Alignment = AppearanceCell.TextOptions.ToCellAlignment();
             column.HeaderCell.Style.Alignment = AppearanceHeader.TextOptions.ToCellAlignment();
             return column;
+        }
+    }
+
+    /// <summary>
+    /// A drop-down cell that turns the picked display text back into its value.
+    /// </summary>
+    internal class LookUpCell : DataGridViewComboBoxCell
+    {
+        private RepositoryItemLookUpEdit _lookUp;
+
+        public LookUpCell()
+        {
+        }
+
+        public LookUpCell(RepositoryItemLookUpEdit lookUp)
+        {
+            _lookUp = lookUp;
+        }
+
+        public override object Clone()
+        {
+            var cell = (LookUpCell)base.Clone();
+            cell._lookUp = _lookUp;
+            return cell;
+        }
+
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+        {
+            var item = ((IEnumerable)_lookUp.DataSource).Cast<object>()
+                .FirstOrDefault(it => Equals(TypeDescriptor.GetProperties(it)[_lookUp.DisplayMember].GetValue(it), formattedValue));
+            return item == null ? null : TypeDescriptor.GetProperties(item)[_lookUp.ValueMember].GetValue(item);
         }
     }
 
@@ -331,7 +379,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event EventHandler<RowCellCustomDrawEventArgs> CustomDrawCell;
         public event EventHandler<CustomColumnSortEventArgs> CustomColumnSort;
 
-        private DataGridView Grid => GridControl.Grid;
+        private GridControl.SelectionKeepingGrid Grid => GridControl.Grid;
         private IList List => GridControl?.DataSource as IList;
         private BindingSource Source => GridControl?.DataSource as BindingSource;
 
@@ -339,6 +387,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             var grid = gridControl.Grid;
             grid.MouseDown += (s, e) => MouseDown?.Invoke(this, e);
+            grid.RightMouseDown += (s, e) => MouseDown?.Invoke(this, e);
             grid.CellBeginEdit += (s, e) => _cellEditSnapshot = Snapshot(GetRow(e.RowIndex));
             grid.CellEndEdit += (s, e) => OnCellEdited(GetRow(e.RowIndex), ColumnAt(e.ColumnIndex));
             grid.CurrentCellChanged += (s, e) => OnCurrentCellChanged();
@@ -383,7 +432,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                     return;
                 if (!UpdateCurrentRow())
                     return;
-                source.Position = value;
+                KeepSelection(() => source.Position = value);
             }
         }
 
@@ -395,7 +444,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 var column = Grid.Columns.Cast<DataGridViewColumn>().FirstOrDefault(it => it.Tag == value);
                 var rowIndex = FocusedRowHandle;
                 if (column != null && rowIndex >= 0 && rowIndex < Grid.Rows.Count)
-                    Grid.CurrentCell = Grid[column.Index, rowIndex];
+                    KeepSelection(() => Grid.CurrentCell = Grid[column.Index, rowIndex]);
             }
         }
 
@@ -404,6 +453,17 @@ namespace DevExpress.XtraGrid.Views.Grid
         /// failed validation.
         /// </summary>
         public bool FocusedRowModified => _editRow != null;
+
+        /// <summary>
+        /// Moving the focus keeps a selection of several cells, as the grid's own focus does.
+        /// </summary>
+        private void KeepSelection(Action moveFocus)
+        {
+            var selectedCells = Grid.SelectedCells.Cast<DataGridViewCell>().ToList();
+            moveFocus();
+            if (selectedCells.Count > 1)
+                selectedCells.ForEach(it => it.Selected = true);
+        }
 
         public int SelectedRowsCount => GetSelectedRows().Length;
 
@@ -588,6 +648,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             _snapshot = before;
         }
 
+        private static readonly Image BlankImage = new Bitmap(1, 1);
+
         private GridColumn ColumnAt(int columnIndex) => Grid.Columns[columnIndex].Tag as GridColumn;
 
         private void Grid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
@@ -603,7 +665,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (!(columnEdit is RepositoryItemPictureEdit))
                 return;
             var bytes = e.Value as byte[];
-            e.Value = bytes == null || bytes.Length == 0 ? null : Image.FromStream(new MemoryStream(bytes));
+            e.Value = bytes == null || bytes.Length == 0 ? BlankImage : Image.FromStream(new MemoryStream(bytes));
             e.FormattingApplied = true;
         }
     }
