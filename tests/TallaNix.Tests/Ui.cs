@@ -103,9 +103,10 @@ namespace TallaNix.Tests
         }
 
         /// <summary>
-        /// Acts on the next modal form that fits, once it is shown.
+        /// Acts on the next modal form that fits, once it is shown; disposing the result stops the
+        /// watch.
         /// </summary>
-        public static void WhenShown(Func<Form, bool> fits, Action<Form> act)
+        public static IDisposable WhenShown(Func<Form, bool> fits, Action<Form> act)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
@@ -117,6 +118,7 @@ namespace TallaNix.Tests
                 act(form);
             };
             timer.Start();
+            return timer;
         }
 
         /// <summary>
@@ -143,10 +145,10 @@ namespace TallaNix.Tests
         /// <summary>
         /// Right-clicks the row of the grid and clicks the menu item with the caption.
         /// </summary>
-        public static void ClickMenuItem(DevExpress.XtraGrid.GridControl gridControl, int rowIndex, string caption)
+        public static void ClickMenuItem(DevExpress.XtraGrid.GridControl gridControl, int rowIndex, string caption, int columnIndex = 0)
         {
             var grid = Descendants(gridControl).OfType<DataGridView>().Single();
-            var cell = grid.GetCellDisplayRectangle(0, rowIndex, false);
+            var cell = grid.GetCellDisplayRectangle(columnIndex, rowIndex, false);
             var onMouseDown = typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             onMouseDown.Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, cell.X + 2, cell.Y + 2, 0) });
             var menu = gridControl.PopupMenu;
