@@ -83,8 +83,8 @@ namespace TallaNix.UI.Aspects1
             using (var connection = Infr.CreateOikSqlConnection())
             {
                 await connection.OpenAsync().ConfigureAwait(false);
-                // Dapper maps columns to properties by name, ignoring case; the tile_urlformat
-                // column name differs from TileUrlFormat.
+                // Dapper maps columns to properties by name, ignoring case and, as set at the
+                // start, underscores, so tile_urlformat fills TileUrlFormat.
                 return await connection.DbConnection.QueryAsync<MapSourceDto>("select * FROM oik_mapsource").ConfigureAwait(false);
             }
         }
