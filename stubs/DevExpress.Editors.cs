@@ -1,9 +1,11 @@
 // Stand-in for the DevExpress editors, menus and bars (not served anywhere): a thin layer on
 // System.Windows.Forms holding only the members this program calls.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
@@ -147,6 +149,16 @@ namespace DevExpress.XtraEditors.Repository
         public Size PopupFormMinSize { get; set; }
         public int DropDownRows { get; set; }
         public List<LookUpColumnInfo> Columns { get; } = new List<LookUpColumnInfo>();
+
+        /// <summary>
+        /// The toMember of the first item whose fromMember equals the value, or null.
+        /// </summary>
+        internal object Translate(object value, string fromMember, string toMember)
+        {
+            var item = ((IEnumerable)DataSource).Cast<object>()
+                .FirstOrDefault(it => Equals(TypeDescriptor.GetProperties(it)[fromMember].GetValue(it), value));
+            return item == null ? null : TypeDescriptor.GetProperties(item)[toMember].GetValue(item);
+        }
     }
 
     public class RepositoryItemPictureEdit : RepositoryItem

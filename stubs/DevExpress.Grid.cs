@@ -190,9 +190,7 @@ namespace DevExpress.XtraGrid.Columns
 
         public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
         {
-            var item = ((IEnumerable)_lookUp.DataSource).Cast<object>()
-                .FirstOrDefault(it => Equals(TypeDescriptor.GetProperties(it)[_lookUp.DisplayMember].GetValue(it), formattedValue));
-            return item == null ? null : TypeDescriptor.GetProperties(item)[_lookUp.ValueMember].GetValue(item);
+            return _lookUp.Translate(formattedValue, _lookUp.DisplayMember, _lookUp.ValueMember);
         }
     }
 
@@ -655,10 +653,9 @@ namespace DevExpress.XtraGrid.Views.Grid
         private void Grid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
             var columnEdit = ColumnAt(e.ColumnIndex)?.ColumnEdit;
-            if (columnEdit is RepositoryItemLookUpEdit lookUp && lookUp.DataSource is IEnumerable items)
+            if (columnEdit is RepositoryItemLookUpEdit lookUp)
             {
-                var item = items.Cast<object>().FirstOrDefault(it => Equals(TypeDescriptor.GetProperties(it)[lookUp.ValueMember].GetValue(it), e.Value));
-                e.Value = item == null ? null : TypeDescriptor.GetProperties(item)[lookUp.DisplayMember].GetValue(item);
+                e.Value = lookUp.Translate(e.Value, lookUp.ValueMember, lookUp.DisplayMember);
                 e.FormattingApplied = true;
                 return;
             }

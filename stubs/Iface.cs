@@ -131,11 +131,8 @@ namespace Iface.Oik.Tm.Api
 {
     public class TmsApi : ITmsApi
     {
-        private readonly TmNative _native;
-
         public TmsApi(TmNative native)
         {
-            _native = native;
         }
 
         public int Cid { get; private set; }

@@ -77,7 +77,7 @@ namespace TallaNix.Tests
         /// </summary>
         public static async Task<MainForm> ShowMainFormAsync()
         {
-            var infr = LogIn();
+            LogIn();
             var form = new MainForm();
             form.Show();
             await WaitAsync(() => form.ActiveAspectController != null);
