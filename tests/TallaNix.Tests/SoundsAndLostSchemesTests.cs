@@ -18,6 +18,12 @@ namespace TallaNix.Tests
             await Ui.WaitAsync(() => controller.Items.Count == 6 && controller.Items[0] != before);
         }
 
+        private static void AddBindings(params int[] schemes)
+        {
+            foreach (var scheme in schemes)
+                Ui.Execute("INSERT INTO oik_sch_bindings (id, tob_scheme, parent_scheme, tma_type) VALUES (@id, @scheme, @scheme, 0)", new { id = Guid.NewGuid(), scheme });
+        }
+
         [Fact]
         public void WavLoadedForAMissingSoundLandsAndReadsBack()
         {
@@ -49,8 +55,7 @@ namespace TallaNix.Tests
                 await Ui.ShowMainFormAsync();
                 Ui.Execute("DELETE FROM oik_sch_bindings; DELETE FROM oik_doc_scheme; DELETE FROM oik_sch_widgets; DELETE FROM oik_placards_active;" +
                            "INSERT INTO oik_doc_scheme VALUES (100); INSERT INTO oik_sch_widgets VALUES ('7'); INSERT INTO oik_placards_active VALUES (7);");
-                foreach (var scheme in new[] { 7, 7, 8, 100 })
-                    Ui.Execute("INSERT INTO oik_sch_bindings (id, tob_scheme, parent_scheme, tma_type) VALUES (@id, @scheme, @scheme, 0)", new { id = Guid.NewGuid(), scheme });
+                AddBindings(7, 7, 8, 100);
                 var controller = await Ui.ShowAspectAsync<LostSchemesAspect, LostSchemesController>();
 
                 Assert.Equal(new[] { "7:2", "8:1" }, controller.Items.Select(it => it.SchemeId + ":" + it.BindingCount));
@@ -65,6 +70,32 @@ namespace TallaNix.Tests
                 Assert.Equal(8, controller.Items.Single().SchemeId);
                 Assert.Equal("100 100 100 100 3", Ui.Scalar<string>("SELECT concat_ws(' ', (SELECT sch_id FROM oik_sch_widgets), (SELECT tob_scheme FROM oik_placards_active), " +
                                                                      "(SELECT min(tob_scheme) FROM oik_sch_bindings WHERE parent_scheme=100), 100, (SELECT count(*) FROM oik_sch_bindings WHERE tob_scheme=100))"));
+            });
+        }
+
+        [Fact]
+        public void ReloadShowsTheBindingsOfTheFirstLostScheme()
+        {
+            Ui.Run(async () =>
+            {
+                await Ui.ShowMainFormAsync();
+                Ui.Execute("DELETE FROM oik_sch_bindings; DELETE FROM oik_doc_scheme;");
+                AddBindings(7, 8);
+                var controller = await Ui.ShowAspectAsync<LostSchemesAspect, LostSchemesController>();
+                AddBindings(5);
+                // As a user pauses before Обновить, the current-row notice of the first show goes by first.
+                await System.Threading.Tasks.Task.Delay(500);
+
+                controller.ReloadData();
+                await Ui.WaitAsync(() => controller.Items.Count == 3);
+
+                var details = controller.DetailsController.View.gridView1;
+                Func<int[]> detailSchemes = () => Enumerable.Range(0, details.DataRowCount).Select(row => ((SchemeBinding)details.GetRow(row)).SchemeId).ToArray();
+                Assert.Same(controller.Items[0], controller.MasterController.CurrItem);
+                Assert.Equal(new[] { 5 }, detailSchemes());
+
+                controller.MasterController.CurrItem = controller.Items[1];
+                await Ui.WaitAsync(() => detailSchemes().SequenceEqual(new[] { 7 }));
             });
         }
     }

@@ -103,6 +103,9 @@ namespace TallaNix.UI.Aspects.LostSchemes
     public override async void ReloadData()
     {
       await PopulateItemsAsync();
+      // The grids are joined again as on the first show: the refill raises no current change.
+      MasterController?.WriteUi();
+      DetailsController?.WriteUi();
     }
 
     protected override Task Activate()
