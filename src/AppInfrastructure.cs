@@ -261,7 +261,7 @@ namespace TallaNix
 
         public bool TryGetSaveFileName(string defaultExt, string filterString, string defaultName, out string filename)
         {
-            SaveFileDialog saveFileDialog = new SaveFileDialog()
+            using SaveFileDialog saveFileDialog = new SaveFileDialog()
             {
                 DefaultExt = defaultExt,
                 Filter = filterString,
@@ -308,7 +308,7 @@ namespace TallaNix
 
         public bool TryGetOpenFileName(string defaultExt, string filterString, string defaultName, out string filename)
         {
-            OpenFileDialog openFileDialog = new OpenFileDialog()
+            using OpenFileDialog openFileDialog = new OpenFileDialog()
             {
                 DefaultExt = defaultExt,
                 Filter = filterString,

@@ -74,6 +74,26 @@ namespace TallaNix.Tests
         }
 
         [Fact]
+        public void CurrentRowNoticeRunsAgainAfterOneThatThrew()
+        {
+            var runs = 0;
+            var manager = new UI.Services.LaggedExecutionManager(() =>
+            {
+                if (++runs == 1)
+                    throw new InvalidOperationException();
+            });
+
+            manager.OrderExecution();
+            for (var i = 0; i < 100 && runs < 1; i++)
+                System.Threading.Thread.Sleep(50);
+            manager.OrderExecution();
+            for (var i = 0; i < 100 && runs < 2; i++)
+                System.Threading.Thread.Sleep(50);
+
+            Assert.Equal(2, runs);
+        }
+
+        [Fact]
         public void ReloadShowsTheBindingsOfTheFirstLostScheme()
         {
             Ui.Run(async () =>

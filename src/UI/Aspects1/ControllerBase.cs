@@ -394,8 +394,18 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
     }
 
     /// <summary>
-    /// The returned task is not awaited, so the reload finishes after this method returns, and any
-    /// error it raises is not seen here.
+    /// The reload finishes after this method returns; an error it raises is shown and the grid
+    /// keeps its rows.
     /// </summary>
-    public override void ReloadData() => PopulateItemsAsync();
+    public override async void ReloadData()
+    {
+        try
+        {
+            await PopulateItemsAsync();
+        }
+        catch (Exception ex)
+        {
+            XtraMessageBox.Show(ex.Message);
+        }
+    }
 }

@@ -43,9 +43,10 @@ namespace TallaNix.UI.Services {
                         TimeSpan delay = DateTime.Now.Subtract(_orderTime);
                         if (delay.TotalMilliseconds > 200 || _stopFlag) {
                             // The action runs inside the lock, so an order made during it waits
-                            // and then starts a new thread, since the flag clears only afterwards.
-                            _action();
+                            // and then starts a new thread. The flag clears first, so an action
+                            // that throws does not block later orders.
                             _startFlag = false;
+                            _action();
                             break;
                         }
                     }

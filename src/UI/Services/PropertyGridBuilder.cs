@@ -17,6 +17,7 @@ namespace TallaNix.UI.Services {
         public readonly ContentAlignment LabelTextAlign = ContentAlignment.MiddleLeft;
 
         private VGridControl _gridControl;  
+        private Font _boldHeaderFont, _boldValueFont;
         private readonly List<BaseRowHelper> _rowHelperCollection = new List<BaseRowHelper>();
 
         protected VGridControl GridControl {
@@ -77,13 +78,13 @@ namespace TallaNix.UI.Services {
         /// </summary>
         private void gridControl_CustomDrawRowHeaderCell(object sender, CustomDrawRowHeaderCellEventArgs e) {
             if (e.Row.Properties.ReadOnly) {
-                e.Appearance.Font = new Font(e.Appearance.Font, FontStyle.Bold);
+                e.Appearance.Font = _boldHeaderFont ?? (_boldHeaderFont = new Font(e.Appearance.Font, FontStyle.Bold));
             }
         }
 
         private void gridControl_CustomDrawRowValueCell(object sender, CustomDrawRowValueCellEventArgs e) {
             if (e.Row.Properties.ReadOnly) {
-                e.Appearance.Font = new Font(e.Appearance.Font, FontStyle.Bold);
+                e.Appearance.Font = _boldValueFont ?? (_boldValueFont = new Font(e.Appearance.Font, FontStyle.Bold));
             }
         }
 
@@ -169,6 +170,7 @@ namespace TallaNix.UI.Services {
             _gridControl.CloseEditor();
             _gridControl.Rows.Clear();
             _gridControl.RepositoryItems.Clear();
+            this.CurrCategoryRow = null;
         }
 
         /// <summary>

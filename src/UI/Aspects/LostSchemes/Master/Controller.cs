@@ -337,12 +337,12 @@ namespace TallaNix.UI.Aspects.LostSchemes.Master
             if (XtraMessageBox.Show(String.Format("Переместить все привязки, плакаты, виджеты и т.д. схемы {0} в схему {1} ?", item.SchemeId, schemeId), 
               "", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.No)
               return;
-            // All four statements run on one connection with no transaction, so a failure partway
-            // leaves some tables already pointing at the new scheme; the list entry is removed
-            // only if every statement succeeded.
+            // All four statements run in one transaction, so a failure partway leaves every table
+            // as it was; the list entry is removed only if every statement succeeded.
             using (var conn = _infr.CreateOikSqlConnection())
             {
               conn.Open();
+              using var transaction = conn.DbConnection.BeginTransaction();
               // oik_sch_widgets keys sch_id by the scheme id as text, so both ids are passed as
               // strings here, while the other tables get the integer ids.
               conn.DbConnection.Execute("UPDATE oik_sch_widgets SET sch_id=@newId WHERE sch_id=@oldId",
@@ -355,6 +355,7 @@ namespace TallaNix.UI.Aspects.LostSchemes.Master
                 new { newId = schemeId, oldId = item.SchemeId });
               conn.DbConnection.Execute("UPDATE oik_sch_bindings SET tob_scheme=@newId WHERE tob_scheme=@oldId",
                 new { newId = schemeId, oldId = item.SchemeId });
+              transaction.Commit();
             }
             // The database is not re-queried; the item is dropped from the bound list and the grid
             // is refreshed by hand.
@@ -375,6 +376,7 @@ namespace TallaNix.UI.Aspects.LostSchemes.Master
             using (var conn = _infr.CreateOikSqlConnection())
             {
               conn.Open();
+              using var transaction = conn.DbConnection.BeginTransaction();
               // Same table and key types as the move command: widgets take the id as text,
               // placards and bindings as an integer.
               conn.DbConnection.Execute("DELETE FROM oik_sch_widgets WHERE sch_id=@oldId",
@@ -385,6 +387,7 @@ namespace TallaNix.UI.Aspects.LostSchemes.Master
                 new { oldId = item.SchemeId });
               conn.DbConnection.Execute("DELETE FROM oik_sch_bindings WHERE tob_scheme=@oldId",
                 new { oldId = item.SchemeId });
+              transaction.Commit();
             }
             // Runs only after every DELETE succeeded; an exception leaves the row in the list.
             _rootController.Items.Remove(item);
