@@ -95,7 +95,7 @@ namespace TallaNix
                 return;
 
             IsModified = true;
-            _mainForm.UpdateTools001();
+            _mainForm.UpdateTools();
         }
 
 

@@ -28,7 +28,7 @@ namespace TallaNix
 
         internal IAspectController ActiveAspectController => _infr.AspectGridController?.ActiveItemController;
 
-        internal void UpdateTools001()
+        internal void UpdateTools()
         {
             var controller = ActiveAspectController;
             saveButton.Enabled = reloadButton.Enabled = controller != null;
@@ -69,7 +69,7 @@ namespace TallaNix
             splitContainer.SplitterDistance = 260;
             StartPosition = FormStartPosition.CenterScreen;
             Text = "Ассистент";
-            UpdateTools001();
+            UpdateTools();
         }
     }
 }

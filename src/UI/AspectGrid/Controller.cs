@@ -76,7 +76,7 @@ namespace TallaNix.UI.AspectGrid
 
             var controller = ActiveItemController = aspect.Controller;
             _infr.MainForm.ContentHost.SetContent(controller.View);
-            _infr.MainForm.UpdateTools001();
+            _infr.MainForm.UpdateTools();
             await controller.OnShowAsync();
             await controller.Activate();
             return true;

@@ -167,7 +167,7 @@ namespace TallaNix.UI.Aspects.LostSchemes
     private async Task PopulateItemsAsync()
     {
       // ConfigureAwait(true) resumes on the captured context before Items is changed.
-      var bindings = (await ReadBindigsAsync().ConfigureAwait(true)).ToArray();
+      var bindings = (await ReadBindingsAsync().ConfigureAwait(true)).ToArray();
       // The list is cleared before the empty check, so an empty result leaves no stale schemes.
       Items.Clear();
       if (bindings.Length == 0)
@@ -189,7 +189,7 @@ namespace TallaNix.UI.Aspects.LostSchemes
       }
     }
 
-    private async Task<IEnumerable<SchemeBindingDto>> ReadBindigsAsync()
+    private async Task<IEnumerable<SchemeBindingDto>> ReadBindingsAsync()
     {
       using (var connection = Infr.CreateOikSqlConnection())
       {
