@@ -210,13 +210,11 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
             return;
         var selectedRowsCount = gridView.SelectedRowsCount;
         var rowHandle = hi.RowHandle;
-
-        var xrowHandle = rowHandle;
-        var item = gridView.GetRow(xrowHandle) as TDto;
+        var item = gridView.GetRow(rowHandle) as TDto;
 
         // In cell-select mode the selected rows are selected again as whole rows, inside one
         // Begin/EndSelection batch, before the delete menu acts on them.
-        if (xrowHandle >= 0 && selectedRowsCount > 1 && gridView.OptionsSelection.MultiSelectMode == GridMultiSelectMode.CellSelect)
+        if (rowHandle >= 0 && selectedRowsCount > 1 && gridView.OptionsSelection.MultiSelectMode == GridMultiSelectMode.CellSelect)
         {
             gridView.BeginSelection();
             try
@@ -235,7 +233,7 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
         if (menu is null || menu.Items.Count == 0)
             return;
 
-        gridView.FocusedRowHandle = xrowHandle;
+        gridView.FocusedRowHandle = rowHandle;
         if (hi.Column is not null)
             gridView.FocusedColumn = hi.Column;
 
@@ -244,7 +242,7 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
         if (selectedRowsCount <= 1)
         {
             gridView.ClearSelection();
-            gridView.SelectRow(xrowHandle);
+            gridView.SelectRow(rowHandle);
         }
         menu.Show(hi.HitPoint);
     }
@@ -254,7 +252,7 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
         var gridControl = View.gridControl;
         var gridView = View.gridView1;
 
-        var xrowHandle = hi.RowHandle;
+        var rowHandle = hi.RowHandle;
         var column = hi.Column;
 
         // A column may carry a helper in its Tag that builds its own menu; otherwise a plain grid
@@ -263,7 +261,7 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
         GridViewMenu? menu = null;
         if (handler is not null)
         {
-            menu = handler.TryCreateMenu(item, xrowHandle);
+            menu = handler.TryCreateMenu(item, rowHandle);
         }
 
         menu = menu ?? new GridViewMenu(gridView);
@@ -271,7 +269,7 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
 
         // A negative handle means the click was not on a data row, so only the add item is
         // offered.
-        if (xrowHandle >= 0)
+        if (rowHandle >= 0)
         {
             if (selectedRowsCount > 1)
             {
@@ -289,7 +287,7 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
                     // at the first null.
                     var rows = new TDto[rowHandles.Length];
                     int index = 0;
-                    foreach (TDto row in rowHandles.Where(xrowHandle => xrowHandle >= 0).Select(xrowHandle => gridView.GetRow(xrowHandle)).OfType<TDto>())
+                    foreach (TDto row in rowHandles.Where(handle => handle >= 0).Select(handle => gridView.GetRow(handle)).OfType<TDto>())
                     {
                         rows[index++] = row;
                     }

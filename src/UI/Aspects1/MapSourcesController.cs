@@ -65,8 +65,8 @@ namespace TallaNix.UI.Aspects1
 
                 // Only stored rows count as duplicates, so two new rows with the same id are not
                 // caught here.
-                var item2 = Items.FirstOrDefault(it => it.SourceId == item.SourceId && it.IsExists);
-                if (item2 != null)
+                var duplicate = Items.FirstOrDefault(it => it.SourceId == item.SourceId && it.IsExists);
+                if (duplicate != null)
                 {
                     e.ErrorText = "Элемент с таким ключом уже есть";
                     e.Valid = false;

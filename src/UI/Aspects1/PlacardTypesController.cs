@@ -61,7 +61,7 @@ namespace TallaNix.UI.Aspects1
             var enumList = enumTranslator.CreateList<TmPlacardAction>();
             // Action is edited through a lookup of translated TmPlacardAction names; Key is the
             // stored enum value and Value is the shown text.
-            var r = new DevExpress.XtraEditors.Repository.RepositoryItemLookUpEdit
+            var repLookUpActions = new DevExpress.XtraEditors.Repository.RepositoryItemLookUpEdit
             {
                 DataSource = enumList,
                 ValueMember = "Key",
@@ -70,11 +70,11 @@ namespace TallaNix.UI.Aspects1
                 PopupFormMinSize = new Size(50, 50),
                 DropDownRows = enumList.Count
             };
-            r.Columns.Clear();
-            r.Columns.Add(new DevExpress.XtraEditors.Controls.LookUpColumnInfo("Value"));
+            repLookUpActions.Columns.Clear();
+            repLookUpActions.Columns.Add(new DevExpress.XtraEditors.Controls.LookUpColumnInfo("Value"));
             // The repository item has to be registered with the grid before a column can use it as
             // its editor.
-            grid.RepositoryItems.Add(r);
+            grid.RepositoryItems.Add(repLookUpActions);
 
             var colAction = gridView.Columns.AddVisible("Action");
             colAction.OptionsColumn.ReadOnly = false;
@@ -84,7 +84,7 @@ namespace TallaNix.UI.Aspects1
             colAction.MaxWidth = 90;
             colAction.AppearanceHeader.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Center;
             colAction.AppearanceCell.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Center;
-            colAction.ColumnEdit = r;
+            colAction.ColumnEdit = repLookUpActions;
 
             var colPriority = gridView.Columns.AddVisible("Priority");
             colPriority.Name = "Priority";
@@ -129,8 +129,8 @@ namespace TallaNix.UI.Aspects1
 
                 // The duplicate check looks only at stored rows, so two unsaved rows with the same
                 // id both pass here.
-                var item2 = Items.FirstOrDefault(it => it.Id == item.Id && it.IsExists);
-                if (item2 != null)
+                var duplicate = Items.FirstOrDefault(it => it.Id == item.Id && it.IsExists);
+                if (duplicate != null)
                 {
                     e.ErrorText = "Элемент с таким ключом уже есть";
                     // Setting Valid to false keeps the grid in row editing and shows ErrorText, so

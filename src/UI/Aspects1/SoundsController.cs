@@ -170,13 +170,13 @@ namespace TallaNix.UI.Aspects1
       dxItem = new DXMenuItem() { Caption = "Скачать в WAV-файл" };
       dxItem.Click += (s, ea) =>
       {
-        var item1 = item.Bin1;
-        if (item1 == null || item1.Length == 0)
+        var bin = item.Bin1;
+        if (bin == null || bin.Length == 0)
           return;
         string fileName;
         if (!Infr.TryGetSaveFileName("wav", "Wav-files (*.wav)|*.wav", out fileName))
           return;
-        IoUtils.WriteFile(fileName, item1);
+        IoUtils.WriteFile(fileName, bin);
       };
       menu.Items.Add(dxItem);
 

@@ -96,7 +96,7 @@ namespace TallaNix.UI.Aspects.LostSchemes.Details
       _view.itemsBindingSource.CurrentChanged += itemsBindingSource_CurrentChanged;
       // This handler re-applies the global grid settings whenever the application settings change.
       // It is never removed in Dispose.
-      _infr.SettingsChanged.AddHandler(x1 => ApplyGlobalSettings());
+      _infr.SettingsChanged.AddHandler(_ => ApplyGlobalSettings());
       _infr.RefreshViews += OnRefreshViews;
       BuildColumns();
 
@@ -172,9 +172,9 @@ namespace TallaNix.UI.Aspects.LostSchemes.Details
       // was.
       set
       {
-        var cdgv = _view.itemsBindingSource.Current as SchemeBinding;
+        var prevItem = _view.itemsBindingSource.Current as SchemeBinding;
 
-        if (object.ReferenceEquals(value, cdgv))
+        if (object.ReferenceEquals(value, prevItem))
           return;
 
         if (value != null)
