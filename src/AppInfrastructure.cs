@@ -215,7 +215,6 @@ namespace TallaNix
 
         private void RegisterNames()
         {
-            var et = EnumTranslator.Instance;
         }
 
 
@@ -273,11 +272,10 @@ namespace TallaNix
             // dialogs keep the folder Windows remembers.
             if (!_fileDialogInitialized)
             {
-                var commonDataPath = CommonDataPath;
                 // The folder is created here because the save dialog may be the first thing to use
                 // it.
-                GlobalUtil.CreateDirectoryIfNotExists(commonDataPath);
-                saveFileDialog.InitialDirectory = commonDataPath;
+                GlobalUtil.CreateDirectoryIfNotExists(CommonDataPath);
+                saveFileDialog.InitialDirectory = CommonDataPath;
                 _fileDialogInitialized = true;
             }
 

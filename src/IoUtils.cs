@@ -75,8 +75,6 @@ namespace TallaNix
 
         private static bool WriteSettingsCore(string filePath)
         {
-            var appInfrastructure = AppInfrastructure.Instance;
-
             var settings = new XmlWriterSettings() { Indent = true, IndentChars = " " };
             // XmlWriter.Create overwrites an existing file at this path.
             using (var writer = XmlWriter.Create(filePath, settings))

@@ -221,11 +221,10 @@ namespace TallaNix.Forms
 
             // Sorting by row handle makes numbering run top to bottom, whatever order the cells
             // were selected in.
-            var sortedList = selectedCells.OrderBy(it => it.RowHandle);
-            var array = sortedList.ToArray();
+            var sortedCells = selectedCells.OrderBy(it => it.RowHandle).ToArray();
 
             using (var dlg = new GridMenuForm())
-                dlg.ExecuteCore(gridView, array, columnHelper);
+                dlg.ExecuteCore(gridView, sortedCells, columnHelper);
         }
 
         private System.ComponentModel.IContainer components = null;

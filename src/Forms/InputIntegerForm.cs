@@ -32,8 +32,7 @@ namespace TallaNix.Forms
             base.OnLoad(e);
             // Selecting the whole text lets typing replace the initial value.
             numericUpDown.Select();
-            var str = numericUpDown.Text;
-            numericUpDown.Select(0, str.Length);
+            numericUpDown.Select(0, numericUpDown.Text.Length);
         }
         private bool ExecuteCore(string caption, string labelString, int min, int max, ref int value)
         {

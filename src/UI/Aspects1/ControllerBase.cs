@@ -56,7 +56,6 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
 
     protected override Task OnInitializeAsync()
     {
-        var gridControl = View.gridControl;
         var gridView = View.gridView1;
 
         gridView.OptionsBehavior.Editable = true;
@@ -203,7 +202,6 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
         // a negative handle.
         if (e.Button != MouseButtons.Right) return;
 
-        var gridControl = View.gridControl;
         var gridView = View.gridView1;
         var hi = gridView.CalcHitInfo(new Point(e.X, e.Y));
         if (!hi.InRow)
@@ -249,7 +247,6 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
 
     private GridViewMenu? CreateMenu(GridHitInfo hi, TDto? item, int selectedRowsCount)
     {
-        var gridControl = View.gridControl;
         var gridView = View.gridView1;
 
         var rowHandle = hi.RowHandle;
@@ -265,7 +262,7 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
         }
 
         menu = menu ?? new GridViewMenu(gridView);
-        ((ViewMenu)menu).Init(hi);
+        menu.Init(hi);
 
         // A negative handle means the click was not on a data row, so only the add item is
         // offered.
@@ -309,7 +306,7 @@ public abstract class ControllerBase<TAspect, TDto> : AspectControllerBase<TAspe
             }
             else
             {
-                PopulateMenu((GridViewMenu)menu, item);
+                PopulateMenu(menu, item);
             }
         }
         else

@@ -21,7 +21,6 @@ namespace TallaNix.UI.Aspects1
         /// </summary>
         protected override void BuildColumns()
         {
-            var grid = View.gridControl;
             var gridView = View.gridView1;
 
             gridView.Columns.Clear();

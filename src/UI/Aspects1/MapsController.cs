@@ -23,7 +23,7 @@ namespace TallaNix.UI.Aspects1
         protected override void BuildColumns()
         {
             var grid = View.gridControl;
-            ColumnView columnView = (ColumnView)View.gridView1;
+            ColumnView columnView = View.gridView1;
 
             // Clearing first keeps a repeated build from adding the same columns twice.
             columnView.Columns.Clear();

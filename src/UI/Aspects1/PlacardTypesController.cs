@@ -57,8 +57,7 @@ namespace TallaNix.UI.Aspects1
             colName.MaxWidth = 250;
             colName.AppearanceHeader.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Center;
 
-            var enumTranslator = EnumTranslator.Instance;
-            var enumList = enumTranslator.CreateList<TmPlacardAction>();
+            var enumList = EnumTranslator.Instance.CreateList<TmPlacardAction>();
             // Action is edited through a lookup of translated TmPlacardAction names; Key is the
             // stored enum value and Value is the shown text.
             var repLookUpActions = new DevExpress.XtraEditors.Repository.RepositoryItemLookUpEdit

@@ -33,7 +33,6 @@ namespace TallaNix.UI.Aspects1
       View.addBarLargeButtonItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
       View.delCurBarLargeButtonItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
 
-      var gridControl = View.gridControl;
       var gw = View.gridView1;
 
       gw.OptionsBehavior.ReadOnly = true;

@@ -103,8 +103,7 @@ namespace TallaNix.UI.Services {
         public override GridViewMenu TryCreateMenu(object item, int rowHandle) {
             object innerItem = this.GetInnerItem(item);
             if (innerItem == null) return null;
-            CellMenu cellMenu = new CellMenu(this, item, rowHandle, innerItem);
-            return cellMenu;
+            return new CellMenu(this, item, rowHandle, innerItem);
         }
 
         public override bool TryGetSourceValueForCell(object item, out object value) {

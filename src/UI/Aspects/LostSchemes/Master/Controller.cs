@@ -85,7 +85,7 @@ namespace TallaNix.UI.Aspects.LostSchemes.Master
 
       _view.itemsBindingSource.CurrentChanged += itemsBindingSource_CurrentChanged;
       // The settings handler is never removed in Dispose, unlike RefreshViews.
-      _infr.SettingsChanged.AddHandler(new Action<object>(x1 => ApplyGlobalSettings()));
+      _infr.SettingsChanged.AddHandler(_ => ApplyGlobalSettings());
       _infr.RefreshViews += OnRefreshViews;
 
       BuildColumns();
